@@ -9,6 +9,7 @@ using CrystalDecisions.ReportAppServer.Controllers;
 using CrystalDecisions.Shared;
 using CrystalDecisions.ReportAppServer.DataDefModel;
 using CrystalDecisions.ReportAppServer.ReportDefModel;
+using ReportObject = CrystalDecisions.ReportAppServer.ReportDefModel.ReportObject;
 
 namespace ZalvoTor
 {

@@ -371,10 +371,10 @@ namespace ZalvoTor
         {
             try
             {
-                if (a != null)
+                if (WriteLogMessage != null)
                 {
                     LogMessageArgs args = new LogMessageArgs(Message);
-                    a(null, args);
+                    WriteLogMessage(null, args);
                 }
             }
             catch

@@ -22,6 +22,7 @@ using ReportObject = CrystalDecisions.CrystalReports.Engine.ReportObject;
 using ReportObjects = CrystalDecisions.CrystalReports.Engine.ReportObjects;
 using SubreportObject = CrystalDecisions.CrystalReports.Engine.SubreportObject;
 using TextObject = CrystalDecisions.CrystalReports.Engine.TextObject;
+using FieldObject = CrystalDecisions.CrystalReports.Engine.FieldObject;
 using Task = System.Threading.Tasks.Task;
 using XmlNode = System.Xml.XmlNode;
 
@@ -300,6 +301,10 @@ namespace ZalvoTor {
           }
         }
 
+        foreach (Section section in _ReportDocument.ReportDefinition.Sections) {
+          SectionConditionFormula(_clientReportDoc.ReportDefinition.FindSectionByName(section.Name));
+        }
+
         SetupFormulaFields();
       }
       catch{
@@ -325,6 +330,40 @@ namespace ZalvoTor {
       }
       catch{
         throw;
+      }
+    }
+
+    private static void ApplyTheme(ref ReportDocument _ReportDocument, XmlDocument xmlTheme) {
+      Font themeFont;
+      try {
+        //each area that the theme names: its font and colours to its sections and their text and field objects
+        foreach (XmlNode themeArea in xmlTheme.SelectNodes("//Area")) {
+          var areaKind = (AreaSectionKind) Enum.Parse(typeof(AreaSectionKind), themeArea.Attributes.GetNamedItem("Kind").Value);
+          themeFont = new Font(themeArea.Attributes.GetNamedItem("Font").Value, float.Parse(themeArea.Attributes.GetNamedItem("Size").Value, System.Globalization.CultureInfo.InvariantCulture), themeArea.Attributes.GetNamedItem("Bold").Value == "Y" ? FontStyle.Bold : FontStyle.Regular);
+          var areaColour = Color.FromName(themeArea.Attributes.GetNamedItem("Colour").Value);
+          foreach (Section section in _ReportDocument.ReportDefinition.Sections) {
+            if (section.Kind != areaKind) {
+              continue;
+            }
+            section.SectionFormat.BackgroundColor = Color.FromName(themeArea.Attributes.GetNamedItem("BackColour").Value);
+            foreach (ReportObject crReportObject in section.ReportObjects) {
+              if (crReportObject.Kind == ReportObjectKind.TextObject) {
+                ((TextObject) crReportObject).ApplyFont(themeFont);
+                ((TextObject) crReportObject).Color = areaColour;
+              }
+              else if (crReportObject.Kind == ReportObjectKind.FieldObject) {
+                ((FieldObject) crReportObject).ApplyFont(themeFont);
+                ((FieldObject) crReportObject).Color = areaColour;
+              }
+            }
+          }
+        }
+      }
+      catch{
+        throw;
+      }
+      finally {
+        themeFont = null;
       }
     }
 
@@ -608,31 +647,10 @@ namespace ZalvoTor {
         if (xmlPreference == null) {
           xmlPreference = new XmlDocument();
         }
-        var sbSessionString = new StringBuilder();
-        sbSessionString.Append("<InitializeSession>");
-        sbSessionString.Append("<sysproinstance><![CDATA[" + sysproInst + "]]></sysproinstance>");
-        sbSessionString.Append("<IMPWRK><![CDATA[" + WrkFile + "]]></IMPWRK>");
-        sbSessionString.Append("<IMPACTINI><![CDATA[" + IniFile + "]]></IMPACTINI>");
-        sbSessionString.Append("<TimeOut></TimeOut>");
-        sbSessionString.Append("<PortNumber><![CDATA[" + PortNumber + "]]></PortNumber>");
-        if (ClientServer) {
-          sbSessionString.Append("<ClientServer>1</ClientServer>");
-        }
-        else {
-          sbSessionString.Append("<ClientServer>0</ClientServer>");
-        }
-        sbSessionString.Append("<IPAddress><![CDATA[" + IpAddress + "]]></IPAddress>");
-        sbSessionString.Append("<Serv><![CDATA[" + Server + "]]></Serv>");
-        sbSessionString.Append("</InitializeSession>");
-        OutputLogMessage("IpAddress: " + IpAddress);
-        OutputLogMessage("Serv: " + Server);
-        OutputLogMessage("Calling Initialize:");
-        sysproSession = CCIObject.InitializeSession(sbSessionString.ToString());
-        OutputLogMessage("CALLED Initialize:");
+        StartSession();
 
         //get operator preferences
         xmlPreference.LoadXml(callBOQuery(XMLStringBuilder.ToString()));
-        sbSessionString = null;
         XMLStringBuilder = null;
         OutputLogMessage("Did Session Initialize");
         OutputLogMessage("Got Operator Preference");
@@ -691,6 +709,94 @@ namespace ZalvoTor {
       }
       catch{
         throw;
+      }
+    }
+
+    private static void SetNewCompanyOptions(ref XmlNode Option, bool OptionsMissing) {
+      try {
+        //an older company file lacks the newer output options: give them their defaults
+        if (OptionsMissing || Option.Attributes.GetNamedItem("DefaultSave") == null) {
+          var Attr = Option.OwnerDocument.CreateAttribute("DefaultSave");
+          Attr.Value = "false";
+          Option.Attributes.SetNamedItem(Attr);
+        }
+      }
+      catch{
+        throw;
+      }
+    }
+
+    private static void SetSubReportDataSource(ReportDocument _ReportDocument, string SchemaFile, string XmlFile, bool DocumentPrinting, string SubReportName) {
+      try {
+        //the subreport's tables get what the main report's tables get
+        var subReport = _ReportDocument.OpenSubreport(SubReportName);
+        OutputLogMessage(string.Format("Setting datasource for subreport '{0}'", SubReportName));
+        SetDataSource(ref subReport, SchemaFile, XmlFile, null, DocumentPrinting);
+      }
+      catch{
+        throw;
+      }
+    }
+
+    private static void ShowThemeOnReport(ref ReportDocument _ReportDocument, string ThemeName) {
+      XmlDocument xmlTheme;
+      try {
+        xmlTheme = new XmlDocument();
+        xmlTheme.LoadXml(GetThemeFile(ThemeName));
+        ApplyTheme(ref _ReportDocument, xmlTheme);
+      }
+      catch{
+        throw;
+      }
+      finally {
+        xmlTheme = null;
+      }
+    }
+
+    private static void StartSession() {
+      try {
+        var sbSessionString = new StringBuilder();
+        sbSessionString.Append("<InitializeSession>");
+        sbSessionString.Append("<sysproinstance><![CDATA[" + sysproInst + "]]></sysproinstance>");
+        sbSessionString.Append("<IMPWRK><![CDATA[" + WrkFile + "]]></IMPWRK>");
+        sbSessionString.Append("<IMPACTINI><![CDATA[" + IniFile + "]]></IMPACTINI>");
+        sbSessionString.Append("<TimeOut></TimeOut>");
+        sbSessionString.Append("<PortNumber><![CDATA[" + PortNumber + "]]></PortNumber>");
+        if (ClientServer) {
+          sbSessionString.Append("<ClientServer>1</ClientServer>");
+        }
+        else {
+          sbSessionString.Append("<ClientServer>0</ClientServer>");
+        }
+        sbSessionString.Append("<IPAddress><![CDATA[" + IpAddress + "]]></IPAddress>");
+        sbSessionString.Append("<Serv><![CDATA[" + Server + "]]></Serv>");
+        sbSessionString.Append("</InitializeSession>");
+        OutputLogMessage("IpAddress: " + IpAddress);
+        OutputLogMessage("Serv: " + Server);
+        OutputLogMessage("Calling Initialize:");
+        sysproSession = CCIObject.InitializeSession(sbSessionString.ToString());
+        OutputLogMessage("CALLED Initialize:");
+        sbSessionString = null;
+      }
+      catch{
+        throw;
+      }
+    }
+
+    private static string SYSPRONotValid(string XmlIn) {
+      string XmlReturn = null;
+      try {
+        OutputLogMessage("SYSPRO instance no longer valid: starting a new session");
+        StartSession();
+        XmlReturn = CCIObject.CallSYSPRO("", XmlIn);
+        CheckExceptions(XmlReturn);
+        return XmlReturn;
+      }
+      catch{
+        throw;
+      }
+      finally {
+        XmlReturn = null;
       }
     }
 

@@ -2,7 +2,8 @@
 // It opens and closes a session and translates text from a file; it never answers a business-object query:
 // with no open session it answers that the SYSPRO instance is no longer valid, otherwise it refuses the
 // licence that the request carries, always. Its answers take SYSPRO's error form (an ErrorDescription element).
-// Translations: the file named by the environment variable SYSPRO_TRANSLATION_FILE, one "text=translation" a line.
+// Translations: the file named by the environment variable SYSPRO_TRANSLATION_FILE, one "text=translation" a line;
+// the text is looked up, and unlisted text answered, without its leading and trailing blanks.
 using System;
 using System.IO;
 using System.Security;
@@ -39,6 +40,7 @@ namespace sysproreportingservices
 
         public string Translate(string Text)
         {
+            Text = Text.Trim(' ');
             var file = Environment.GetEnvironmentVariable("SYSPRO_TRANSLATION_FILE");
             if (string.IsNullOrEmpty(file) || !File.Exists(file))
             {

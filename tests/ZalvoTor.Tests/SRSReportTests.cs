@@ -174,8 +174,7 @@ namespace ZalvoTor.Tests
         {
             var report = LoadWithSystemInformation();
 
-            Assert.StartsWith("Company ", Text(report, "CompanyText"));
-            Assert.EndsWith(" Outdoors Ltd", Text(report, "CompanyText"));
+            Assert.Equal("Company Outdoors Ltd", Text(report, "CompanyText"));
             Assert.Equal("{Customer.Balance}", Text(report, "BalanceText"));
         }
 

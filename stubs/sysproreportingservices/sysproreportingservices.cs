@@ -3,7 +3,7 @@
 // with no open session it answers that the SYSPRO instance is no longer valid, otherwise it refuses the
 // licence that the request carries, always. Its answers take SYSPRO's error form (an ErrorDescription element).
 // Translations: the file named by the environment variable SYSPRO_TRANSLATION_FILE, one "text=translation" a line;
-// the text is looked up, and unlisted text answered, without its leading and trailing blanks.
+// the text is looked up, and unlisted text answered, without its trailing blanks.
 using System;
 using System.IO;
 using System.Security;
@@ -40,7 +40,7 @@ namespace sysproreportingservices
 
         public string Translate(string Text)
         {
-            Text = Text.Trim(' ');
+            Text = Text.TrimEnd(' ');
             var file = Environment.GetEnvironmentVariable("SYSPRO_TRANSLATION_FILE");
             if (string.IsNullOrEmpty(file) || !File.Exists(file))
             {

@@ -33,7 +33,7 @@ namespace ZalvoTor.Tests
     <FieldObject Name='CompanyField' DataSource='{Root/SystemInformation.CompanyName}' Font='Arial' Size='12'>
       <Formula Kind='crSuppress'>{Root/SystemInformation.Operator} = 'GUEST'</Formula>
     </FieldObject>
-    <TextObject Name='CompanyText'><Paragraph><TextElement>Company </TextElement><FieldElement>{Root/SystemInformation.CompanyName}</FieldElement></Paragraph></TextObject>
+    <TextObject Name='CompanyText'><Paragraph><TextElement>Company </TextElement><FieldElement>{Root/SystemInformation.CompanyName}</FieldElement><TextElement> for </TextElement><FieldElement>{Root/SystemInformation.Operator}</FieldElement></Paragraph></TextObject>
     <TextObject Name='CustomerLabel'><Paragraph><TextElement>Customer</TextElement></Paragraph></TextObject>
     <TextObject Name='notransCustomer'><Paragraph><TextElement>Customer</TextElement></Paragraph></TextObject>
     <TextObject Name='arfield1Label'><Paragraph><TextElement>Customer</TextElement></Paragraph></TextObject>
@@ -174,7 +174,7 @@ namespace ZalvoTor.Tests
         {
             var report = LoadWithSystemInformation();
 
-            Assert.Equal("Company Outdoors Ltd", Text(report, "CompanyText"));
+            Assert.Equal("Company Outdoors Ltd for ADMIN", Text(report, "CompanyText"));
             Assert.Equal("{Customer.Balance}", Text(report, "BalanceText"));
         }
 
@@ -211,7 +211,7 @@ namespace ZalvoTor.Tests
             SRSReport.ApplyTranslation(ref report);
 
             Assert.Equal("Customer", Text(report, "notransCustomer"));
-            Assert.Equal("Company {Root/SystemInformation.CompanyName}", Text(report, "CompanyText"));
+            Assert.Equal("Company {Root/SystemInformation.CompanyName} for {Root/SystemInformation.Operator}", Text(report, "CompanyText"));
             Assert.Equal("Region", Text(report, "arfield1Label"));
             Assert.Equal("Kunde", Text(report.OpenSubreport("Lines"), "LineLabel"));
         }

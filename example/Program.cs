@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using CrystalDecisions.CrystalReports.Engine;
+using CrystalDecisions.ReportAppServer.Controllers;
 using CrystalDecisions.ReportAppServer.DataDefModel;
 using Microsoft.Win32;
 using ZalvoTor;
@@ -57,14 +58,16 @@ namespace Example
             Console.WriteLine("SetDataSource:");
             SRSReport.SetDataSource(ref report, args[3], args[2], report.Subreports.Select(subreport => subreport.Name).ToArray());
 
-            Print("Report", report);
+            Print("Report", report, report.ReportClientDocument.DataDefController, report.ReportClientDocument.DatabaseController);
             foreach (var subreport in report.Subreports)
             {
-                Print("Subreport " + subreport.Name, subreport);
+                // the engine gives a subreport no client document: the main report's subreport controller reaches it
+                var subreportDocument = report.ReportClientDocument.SubreportController.GetSubreport(subreport.Name);
+                Print("Subreport " + subreport.Name, subreport, subreportDocument.DataDefController, subreportDocument.DatabaseController);
             }
         }
 
-        private static void Print(string title, ReportDocument report)
+        private static void Print(string title, ReportDocument report, DataDefController dataDefController, DatabaseController databaseController)
         {
             Console.WriteLine();
             Console.WriteLine(title);
@@ -80,11 +83,11 @@ namespace Example
                         font == null ? "" : " font " + font.Name + " " + font.Size);
                 }
             }
-            foreach (var formulaField in report.ReportClientDocument.DataDefController.DataDefinition.FormulaFields)
+            foreach (var formulaField in dataDefController.DataDefinition.FormulaFields)
             {
                 Console.WriteLine("  formula {0}: {1}", formulaField.Name, formulaField.Text);
             }
-            foreach (var table in report.ReportClientDocument.DatabaseController.Database.Tables)
+            foreach (var table in databaseController.Database.Tables)
             {
                 var logon = (PropertyBag)table.ConnectionInfo.Attributes["QE_LogonProperties"];
                 Console.WriteLine("  table {0}: {1}", table.Name, logon == null ? "not set" : "XML " + logon["Local XML File"] + ", schema " + logon["Local Schema File"]);

@@ -34,6 +34,7 @@ namespace CrystalDecisions.CrystalReports.Engine
     public class ReportDocument : IDisposable
     {
         private ReportClientDocument document;
+        private readonly bool isSubreport;
 
         public ReportDocument()
         {
@@ -43,13 +44,15 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             document = Document;
             this.Name = Name;
+            isSubreport = true;
         }
 
         public string Name { get; private set; }
 
+        // as the engine: a subreport has no client document and no subreports; the main report's SubreportController reaches it
         public ISCDReportClientDocument ReportClientDocument
         {
-            get { return document; }
+            get { return isSubreport ? throw new NotSupportedException("Not supported within subreports.") : document; }
         }
 
         public ReportDefinition ReportDefinition
@@ -59,7 +62,7 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public List<ReportDocument> Subreports
         {
-            get { return document.Subreports.Select(subreport => new ReportDocument(subreport.Value, subreport.Key)).ToList(); }
+            get { return isSubreport ? throw new NotSupportedException("Not supported within subreports.") : document.Subreports.Select(subreport => new ReportDocument(subreport.Value, subreport.Key)).ToList(); }
         }
 
         public void Load(string filename)
@@ -319,9 +322,10 @@ namespace CrystalDecisions.CrystalReports.Engine
             set { Model.Color = value; }
         }
 
+        // as the engine, it takes the font's properties: the caller may dispose of the font
         public void ApplyFont(Font font)
         {
-            Model.Font = font;
+            Model.Font = (Font)font?.Clone();
         }
     }
 
@@ -360,9 +364,10 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
         }
 
+        // as the engine, it takes the font's properties: the caller may dispose of the font
         public void ApplyFont(Font font)
         {
-            Model.Font = font;
+            Model.Font = (Font)font?.Clone();
         }
     }
 

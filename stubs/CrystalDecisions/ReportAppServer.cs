@@ -10,6 +10,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
+using CrystalDecisions.ReportAppServer.ClientDoc;
 using CrystalDecisions.ReportAppServer.Controllers;
 using CrystalDecisions.ReportAppServer.DataDefModel;
 using CrystalDecisions.ReportAppServer.ReportDefModel;
@@ -22,6 +23,7 @@ namespace CrystalDecisions.ReportAppServer.ClientDoc
         ReportDefController ReportDefController { get; }
         DataDefController DataDefController { get; }
         DatabaseController DatabaseController { get; }
+        SubreportController SubreportController { get; }
         ReportDefinition ReportDefinition { get; }
     }
 
@@ -36,10 +38,25 @@ namespace CrystalDecisions.ReportAppServer.ClientDoc
             ReportDefController = new ReportDefController(ReportDefinition);
             DataDefController = new DataDefController(DataDefinition);
             DatabaseController = new DatabaseController(Database);
+            SubreportController = new SubreportController(Subreports);
         }
 
         public ReportDefinition ReportDefinition { get; } = new ReportDefinition();
         public ReportDefController ReportDefController { get; }
+        public DataDefController DataDefController { get; }
+        public DatabaseController DatabaseController { get; }
+        public SubreportController SubreportController { get; }
+    }
+
+    // a subreport, as the main report's SubreportController gives it
+    public class SubreportClientDocument
+    {
+        internal SubreportClientDocument(ReportClientDocument Document)
+        {
+            DataDefController = Document.DataDefController;
+            DatabaseController = Document.DatabaseController;
+        }
+
         public DataDefController DataDefController { get; }
         public DatabaseController DatabaseController { get; }
     }
@@ -157,6 +174,21 @@ namespace CrystalDecisions.ReportAppServer.Controllers
         public void Modify(FormulaField OldField, FormulaField NewField)
         {
             definition.Formulas[definition.Formulas.FindIndex(field => field.Name == OldField.Name)] = NewField;
+        }
+    }
+
+    public class SubreportController
+    {
+        private readonly Dictionary<string, ReportClientDocument> subreports;
+
+        internal SubreportController(Dictionary<string, ReportClientDocument> Subreports)
+        {
+            subreports = Subreports;
+        }
+
+        public SubreportClientDocument GetSubreport(string SubreportName)
+        {
+            return new SubreportClientDocument(subreports[SubreportName]);
         }
     }
 

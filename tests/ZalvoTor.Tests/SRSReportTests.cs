@@ -31,7 +31,7 @@ namespace ZalvoTor.Tests
   <Section Name='PageHeaderSection1' Kind='PageHeader'>
     <Formula Kind='crSectionAreaConditionFormulaTypeEnableSuppress'>{Root/SystemInformation.Operator} &lt;&gt; 'ADMIN'</Formula>
     <FieldObject Name='CompanyField' DataSource='{Root/SystemInformation.CompanyName}' Font='Arial' Size='12'>
-      <Formula Kind='crSuppress'>{Root/SystemInformation.Operator} = 'GUEST'</Formula>
+      <Formula Kind='crSuppress'>{Root/SystemInformation.Operator} = 'GUEST' // SystemInformation</Formula>
     </FieldObject>
     <TextObject Name='CompanyText'><Paragraph><TextElement>Company </TextElement><FieldElement>{Root/SystemInformation.CompanyName}</FieldElement><TextElement> for </TextElement><FieldElement>{Root/SystemInformation.Operator}</FieldElement></Paragraph></TextObject>
     <TextObject Name='CustomerLabel'><Paragraph><TextElement>Customer</TextElement></Paragraph></TextObject>
@@ -159,14 +159,17 @@ namespace ZalvoTor.Tests
         }
 
         [Fact]
-        public void SetupSystemInformation_FieldObjectBecomesTextOfItsValue()
+        public void SetupSystemInformation_FieldObjectBecomesTextOfItsValue_KeepingItsAlignment()
         {
-            var report = LoadWithSystemInformation();
+            var report = Load();
+            report.ReportClientDocument.ReportDefController.ReportObjectController.GetAllReportObjects().Single(item => item.Name == "CompanyField").Format.HorizontalAlignment = CrAlignmentEnum.crAlignmentRight;
+            File.WriteAllText(Path.Combine(folder, "saved.xml"), SavedXml);
+            SRSReport.SetupSystemInformation(ref report, Path.Combine(folder, "saved.xml"));
 
             var company = (TextObject)report.ReportDefinition.ReportObjects["CompanyField"];
             Assert.Equal("Outdoors Ltd", company.Text);
             Assert.Equal(12, company.Font.Size);
-            Assert.Equal(Alignment.HorizontalCenterAlign, company.ObjectFormat.HorizontalAlignment);
+            Assert.Equal(Alignment.RightAlign, company.ObjectFormat.HorizontalAlignment);
         }
 
         [Fact]
@@ -185,7 +188,7 @@ namespace ZalvoTor.Tests
 
             var definition = report.ReportClientDocument.ReportDefinition;
             var field = report.ReportClientDocument.ReportDefController.ReportObjectController.GetAllReportObjects().Single(item => item.Name == "CompanyField");
-            Assert.Equal("\"ADMIN\" = 'GUEST'", field.Format.ConditionFormulas[CrObjectFormatConditionFormulaTypeEnum.crSuppress].Text);
+            Assert.Equal("\"ADMIN\" = 'GUEST' // SystemInformation", field.Format.ConditionFormulas[CrObjectFormatConditionFormulaTypeEnum.crSuppress].Text);
             var section = definition.FindSectionByName("PageHeaderSection1");
             Assert.Equal("\"ADMIN\" <> 'ADMIN'", section.Format.ConditionFormulas.get_Formula(CrSectionAreaFormatConditionFormulaTypeEnum.crSectionAreaConditionFormulaTypeEnableSuppress).Text);
             var heading = report.ReportClientDocument.DataDefController.DataDefinition.FormulaFields.Single();
@@ -276,7 +279,7 @@ namespace ZalvoTor.Tests
             var tables = report.ReportClientDocument.DatabaseController.Database.Tables;
             Assert.Equal(new[] { "data.xml", "data.xml", null }, tables.Select(XmlFileOf));
             Assert.Equal("data.xsd", ((PropertyBag)tables[0].ConnectionInfo.Attributes["QE_LogonProperties"])["Local Schema File"]);
-            Assert.Equal("data.xml", XmlFileOf(report.OpenSubreport("Lines").ReportClientDocument.DatabaseController.Database.Tables.Single()));
+            Assert.Equal("data.xml", XmlFileOf(report.ReportClientDocument.SubreportController.GetSubreport("Lines").DatabaseController.Database.Tables.Single()));
         }
 
         [Fact]
@@ -289,7 +292,7 @@ namespace ZalvoTor.Tests
             var tables = report.ReportClientDocument.DatabaseController.Database.Tables;
             Assert.Equal("Documents/Document/DetailData/DetailLine/Balance_Brought_Forward", tables[1].QualifiedName);
             Assert.Equal("Customers/Customer", tables[0].QualifiedName);
-            Assert.Equal("data.xml", XmlFileOf(report.OpenSubreport("Lines").ReportClientDocument.DatabaseController.Database.Tables.Single()));
+            Assert.Equal("data.xml", XmlFileOf(report.ReportClientDocument.SubreportController.GetSubreport("Lines").DatabaseController.Database.Tables.Single()));
         }
 
         [Fact]
@@ -299,7 +302,7 @@ namespace ZalvoTor.Tests
 
             SRSReport.SetDataSource(ref report, "data.xsd", "data.xml", null);
 
-            Assert.Null(XmlFileOf(report.OpenSubreport("Lines").ReportClientDocument.DatabaseController.Database.Tables.Single()));
+            Assert.Null(XmlFileOf(report.ReportClientDocument.SubreportController.GetSubreport("Lines").DatabaseController.Database.Tables.Single()));
         }
 
         [Fact]

@@ -71,14 +71,14 @@ namespace ZalvoTor
                 StartIndex = 0;
                 EndIndex = 0;
 
-                while (CurrentFormulaText.Contains("SystemInformation"))
+                while (CurrentFormulaText.Contains("{" + XmlRootNode + "/SystemInformation."))
                 {
                     SearchString = "{" + XmlRootNode + "/SystemInformation.";
                     StartIndex = CurrentFormulaText.IndexOf(SearchString) + SearchString.Length;
                     EndIndex = CurrentFormulaText.IndexOf("}", StartIndex) - StartIndex;
                     SystemInformation.TryGetValue(CurrentFormulaText.Substring(StartIndex, EndIndex), out SearchString);
                     CurrentFormulaText = CurrentFormulaText.Replace("{" + XmlRootNode + "/SystemInformation." + CurrentFormulaText.Substring(StartIndex, EndIndex) + "}", "\"" + SearchString + "\"");
-                } //While CurrentFormulaText.Contains("SystemInformation")
+                } //While CurrentFormulaText.Contains("{" + XmlRootNode + "/SystemInformation.")
 
                 return CurrentFormulaText;
             }

@@ -42,21 +42,21 @@ namespace ZalvoTor
 
                             if (startValue == 0)
                             {
-                                retValue = retValue.Replace("&r&n", "");
+                                retValue = retValue.Replace("&r&n", "").Replace("&r", "\r").Replace("&n", "\n");
                                 retValue = GetTranslation(retValue, false);
-                                retValue = "\r\n" + retValue;
+                                retValue = "\r\n" + retValue + ((Length > 2 && transText.EndsWith("\r\n")) ? "\r\n" : "");
                                 return retValue;
                             }
                             else if (startValue == (Length - 2))
                             {
-                                retValue = retValue.Replace("&r&n", "");
+                                retValue = retValue.Replace("&r&n", "").Replace("&r", "\r").Replace("&n", "\n");
                                 retValue = GetTranslation(retValue, false);
                                 retValue = retValue + "\r\n";
                                 return retValue;
                             }
                             else
                             {
-                                retValue = retValue.Replace("&r&n", " ");
+                                retValue = retValue.Replace("&r&n", " ").Replace("&r", "\r").Replace("&n", "\n");
                                 return GetTranslation(retValue, false);
                             }
                         }

@@ -74,13 +74,15 @@ namespace ZalvoTor
                     sourceTextObj.Format = CrRptFieldObj.Format;
                     sourceTextObj.Height = CrRptFieldObj.Height;
                     sourceTextObj.Top = CrRptFieldObj.Top;
+                    // Keep the field's alignment: the format is shared with the new text object
+                    CrystalDecisions.ReportAppServer.ReportDefModel.CrAlignmentEnum fieldAlignment = CrRptFieldObj.Format.HorizontalAlignment;
                     sourceTextObj.Format.HorizontalAlignment = CrystalDecisions.ReportAppServer.ReportDefModel.CrAlignmentEnum.crAlignmentHorizontalCenter;
 
                     // Add the new text object.
                     reportObjectController.Add(sourceTextObj, _clientReportDoc.ReportDefinition.FindSectionByName(CrRptFieldObj.SectionName), 0);
                     // **Need to setup the alignment of the text object, after its been added to the client document
                     textObj = (CrystalDecisions.CrystalReports.Engine.TextObject)_ReportDocument.ReportDefinition.ReportObjects[sourceTextObj.Name];
-                    switch (CrRptFieldObj.Format.HorizontalAlignment)
+                    switch (fieldAlignment)
                     {
                         case CrystalDecisions.ReportAppServer.ReportDefModel.CrAlignmentEnum.crAlignmentDecimal:
                             textObj.ObjectFormat.HorizontalAlignment = CrystalDecisions.Shared.Alignment.Decimal;

@@ -357,6 +357,7 @@ namespace ZalvoTor {
               }
             }
           }
+          themeFont.Dispose();
         }
       }
       catch{
@@ -514,12 +515,13 @@ namespace ZalvoTor {
     }
 
     private static void GetBaseDir() {
+      RegistryKey RegKey = null;
       try {
         var Path = Application.StartupPath;
         var bDir = "Software\\SYSPRO\\e.net solutions";
-        var RegKey = Registry.LocalMachine.OpenSubKey(bDir);
-        var ValueNames = new string[RegKey.ValueCount];
-        ValueNames = RegKey.GetValueNames();
+        RegKey = Registry.LocalMachine.OpenSubKey(bDir);
+        var ValueNames = new string[RegKey == null ? 0 : RegKey.ValueCount];
+        ValueNames = RegKey == null ? ValueNames : RegKey.GetValueNames();
         var bFound = false;
 
         foreach (string ValueName in ValueNames) {
@@ -536,6 +538,11 @@ namespace ZalvoTor {
       }
       catch{
         throw;
+      }
+      finally {
+        if (RegKey != null) {
+          RegKey.Close();
+        }
       }
     }
 
@@ -727,14 +734,50 @@ namespace ZalvoTor {
     }
 
     private static void SetSubReportDataSource(ReportDocument _ReportDocument, string SchemaFile, string XmlFile, bool DocumentPrinting, string SubReportName) {
+      DatabaseController dbController;
+      CrystalDecisions.ReportAppServer.DataDefModel.PropertyBag dataConnectionInfoPropertyBag;
+      ISCRTable clonedTable;
+
       try {
-        //the subreport's tables get what the main report's tables get
-        var subReport = _ReportDocument.OpenSubreport(SubReportName);
+        //the subreport's tables get what the main report's tables get: the engine gives a subreport no client document, so the main report's subreport controller reaches them
         OutputLogMessage(string.Format("Setting datasource for subreport '{0}'", SubReportName));
-        SetDataSource(ref subReport, SchemaFile, XmlFile, null, DocumentPrinting);
+        dbController = _ReportDocument.ReportClientDocument.SubreportController.GetSubreport(SubReportName).DatabaseController;
+        OutputLogMessage("Retrieved report database controller");
+        OutputLogMessage("Database table count: " + dbController.Database.Tables.Count);
+        foreach (ISCRTable table in dbController.Database.Tables) {
+          OutputLogMessage(string.Format("Checking table '{0}'", table.Name));
+          clonedTable = table.Clone(true);
+
+          if (DocumentPrinting) {
+            CheckDocumentTableNames(ref clonedTable, table);
+          }
+
+          if (clonedTable.ConnectionInfo.Kind == CrConnectionInfoKindEnum.crConnectionInfoKindCRQE) {
+            OutputLogMessage(string.Format("   Setting datasource for table '{0}'", table.Name));
+
+            dataConnectionInfoPropertyBag = new PropertyBagClass();
+            dataConnectionInfoPropertyBag.Add("Local Schema File", SchemaFile);
+            dataConnectionInfoPropertyBag.Add("Local XML File", XmlFile);
+            clonedTable.ConnectionInfo.Attributes["QE_LogonProperties"] = dataConnectionInfoPropertyBag;
+            clonedTable.ConnectionInfo.Attributes["QE_ServerDescription"] = XmlFile + " " + SchemaFile;
+
+            try {
+              dbController.SetTableLocation(table, clonedTable);
+              OutputLogMessage("Set table location");
+            }
+            catch (Exception ex) {
+              OutputLogMessage("Exception: " + ex.Message);
+            }
+          }
+        }
       }
       catch{
         throw;
+      }
+      finally {
+        clonedTable = null;
+        dataConnectionInfoPropertyBag = null;
+        dbController = null;
       }
     }
 

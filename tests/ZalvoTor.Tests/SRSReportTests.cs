@@ -89,7 +89,11 @@ namespace ZalvoTor.Tests
 
         private ReportDocument LoadWithSystemInformation()
         {
-            var report = Load();
+            return WithSystemInformation(Load());
+        }
+
+        private ReportDocument WithSystemInformation(ReportDocument report)
+        {
             File.WriteAllText(Path.Combine(folder, "saved.xml"), SavedXml);
             SRSReport.SetupSystemInformation(ref report, Path.Combine(folder, "saved.xml"));
             return report;
@@ -163,8 +167,7 @@ namespace ZalvoTor.Tests
         {
             var report = Load();
             report.ReportClientDocument.ReportDefController.ReportObjectController.GetAllReportObjects().Single(item => item.Name == "CompanyField").Format.HorizontalAlignment = CrAlignmentEnum.crAlignmentRight;
-            File.WriteAllText(Path.Combine(folder, "saved.xml"), SavedXml);
-            SRSReport.SetupSystemInformation(ref report, Path.Combine(folder, "saved.xml"));
+            report = WithSystemInformation(report);
 
             var company = (TextObject)report.ReportDefinition.ReportObjects["CompanyField"];
             Assert.Equal("Outdoors Ltd", company.Text);

@@ -36,27 +36,26 @@ namespace ZalvoTor
                     {
                         if (transText.Contains("\n") && transText.Contains("\r"))
                         {
-                            string retValue = transText.Replace("\n", "&n");
-                            retValue = retValue.Replace("\r", "&r");
+                            string retValue = transText.Replace("\r\n", "&r&n");
                             int startValue = retValue.IndexOf("&r&n");
 
                             if (startValue == 0)
                             {
-                                retValue = retValue.Replace("&r&n", "").Replace("&r", "\r").Replace("&n", "\n");
+                                retValue = retValue.Replace("&r&n", "");
                                 retValue = GetTranslation(retValue, false);
                                 retValue = "\r\n" + retValue + ((Length > 2 && transText.EndsWith("\r\n")) ? "\r\n" : "");
                                 return retValue;
                             }
                             else if (startValue == (Length - 2))
                             {
-                                retValue = retValue.Replace("&r&n", "").Replace("&r", "\r").Replace("&n", "\n");
+                                retValue = retValue.Replace("&r&n", "");
                                 retValue = GetTranslation(retValue, false);
                                 retValue = retValue + "\r\n";
                                 return retValue;
                             }
                             else
                             {
-                                retValue = retValue.Replace("&r&n", " ").Replace("&r", "\r").Replace("&n", "\n");
+                                retValue = retValue.Replace("&r&n", " ");
                                 return GetTranslation(retValue, false);
                             }
                         }

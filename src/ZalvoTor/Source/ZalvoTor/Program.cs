@@ -520,8 +520,7 @@ namespace ZalvoTor {
         var Path = Application.StartupPath;
         var bDir = "Software\\SYSPRO\\e.net solutions";
         RegKey = Registry.LocalMachine.OpenSubKey(bDir);
-        var ValueNames = new string[RegKey == null ? 0 : RegKey.ValueCount];
-        ValueNames = RegKey == null ? ValueNames : RegKey.GetValueNames();
+        var ValueNames = RegKey == null ? new string[0] : RegKey.GetValueNames();
         var bFound = false;
 
         foreach (string ValueName in ValueNames) {

@@ -1,4 +1,3 @@
-//Program.cs
 using System;
 using System.Collections.Generic;
 using System.Xml;

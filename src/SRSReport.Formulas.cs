@@ -1,7 +1,4 @@
 using System;
-using System.Windows.Forms;
-
-using BELMEVEL_Reporting_Services;
 
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.ReportAppServer.ClientDoc;

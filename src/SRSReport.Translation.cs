@@ -1,9 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
-
-using System.Net;     // IP
-using System.Xml.XPath;
-using System.Xml.Serialization;
 
 namespace ZalvoTor
 {

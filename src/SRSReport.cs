@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using sysproreportingservices;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -15,14 +14,12 @@ using CrystalDecisions.ReportAppServer.ReportDefModel;
 using CrystalDecisions.Shared;
 using Microsoft.Win32;
 using Application = System.Windows.Forms.Application;
-using Point = System.Drawing.Point;
 using Section = CrystalDecisions.CrystalReports.Engine.Section;
 using ReportObject = CrystalDecisions.CrystalReports.Engine.ReportObject;
 using ReportObjects = CrystalDecisions.CrystalReports.Engine.ReportObjects;
 using SubreportObject = CrystalDecisions.CrystalReports.Engine.SubreportObject;
 using TextObject = CrystalDecisions.CrystalReports.Engine.TextObject;
 using FieldObject = CrystalDecisions.CrystalReports.Engine.FieldObject;
-using Task = System.Threading.Tasks.Task;
 using XmlNode = System.Xml.XmlNode;
 
 namespace ZalvoTor {

@@ -48,8 +48,8 @@ namespace ZalvoTor {
           for (var i = 0; i < _ReportDocument.ReportDefinition.Sections.Count; i++) {
             try {
               if (_ReportDocument.ReportDefinition.Sections[i].ReportObjects["zzzreportoptions"] != null) {
-                coverSheetHeader = ((ISCRReportDefinition) ((ISCRReportDefController2) clientReportDoc.ReportDefController).ReportDefinition).ReportHeaderArea.Sections[i];
-                ((ISCRReportSectionController) ((ISCRReportDefController2) clientReportDoc.ReportDefController).ReportSectionController).Remove(coverSheetHeader);
+                coverSheetHeader = clientReportDoc.ReportDefController.ReportDefinition.ReportHeaderArea.Sections[i];
+                clientReportDoc.ReportDefController.ReportSectionController.Remove(coverSheetHeader);
                 _ReportDocument.Refresh();
               }
             }
@@ -266,7 +266,7 @@ namespace ZalvoTor {
 
         _ReportDocument = ReportDocument;
         _clientReportDoc = _ReportDocument.ReportClientDocument;
-        var _ReportObjectController = ((ISCRReportDefController2) _clientReportDoc.ReportDefController).ReportObjectController;
+        var _ReportObjectController = _clientReportDoc.ReportDefController.ReportObjectController;
 
         foreach (CrystalDecisions.ReportAppServer.ReportDefModel.ReportObject Obj in _ReportObjectController.GetAllReportObjects()) {
           SetupConditionalFormulas(Obj);

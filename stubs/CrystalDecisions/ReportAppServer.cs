@@ -4,7 +4,6 @@
 // The RAS controllers edit it, and the Engine view (ReportDocument, Engine.cs) reads and formats the same objects by name.
 // No rendering, printing or export.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -64,14 +63,7 @@ namespace CrystalDecisions.ReportAppServer.ClientDoc
 
 namespace CrystalDecisions.ReportAppServer.Controllers
 {
-    public interface ISCRReportDefController2
-    {
-        ReportDefinition ReportDefinition { get; }
-        ReportSectionController ReportSectionController { get; }
-        ReportObjectController ReportObjectController { get; }
-    }
-
-    public class ReportDefController : ISCRReportDefController2
+    public class ReportDefController
     {
         internal ReportDefController(ReportDefinition Definition)
         {
@@ -85,12 +77,7 @@ namespace CrystalDecisions.ReportAppServer.Controllers
         public ReportObjectController ReportObjectController { get; }
     }
 
-    public interface ISCRReportSectionController
-    {
-        void Remove(Section Section);
-    }
-
-    public class ReportSectionController : ISCRReportSectionController
+    public class ReportSectionController
     {
         private readonly ReportDefinition definition;
 
@@ -139,13 +126,7 @@ namespace CrystalDecisions.ReportAppServer.Controllers
         }
     }
 
-    public interface ISCRDataDefController
-    {
-        DataDefinition DataDefinition { get; }
-        FormulaFieldController FormulaFieldController { get; }
-    }
-
-    public class DataDefController : ISCRDataDefController
+    public class DataDefController
     {
         internal DataDefController(DataDefinition Definition)
         {
@@ -157,12 +138,7 @@ namespace CrystalDecisions.ReportAppServer.Controllers
         public FormulaFieldController FormulaFieldController { get; }
     }
 
-    public interface ISCRFormulaFieldController
-    {
-        void Modify(FormulaField OldField, FormulaField NewField);
-    }
-
-    public class FormulaFieldController : ISCRFormulaFieldController
+    public class FormulaFieldController
     {
         private readonly DataDefinition definition;
 
@@ -277,14 +253,8 @@ namespace CrystalDecisions.ReportAppServer.DataDefModel
         }
     }
 
-    public interface ISCRFormulaField
-    {
-        string Text { get; set; }
-        object Clone(bool DeepClone);
-    }
-
     [Serializable]
-    public class FormulaField : ISCRFormulaField
+    public class FormulaField
     {
         public string Name { get; set; }
         public string Text { get; set; }
@@ -295,23 +265,14 @@ namespace CrystalDecisions.ReportAppServer.DataDefModel
         }
     }
 
-    public interface ISCRFields : IEnumerable
-    {
-    }
-
-    public class Fields : List<FormulaField>, ISCRFields
+    public class Fields : List<FormulaField>
     {
         internal Fields(IEnumerable<FormulaField> Items) : base(Items)
         {
         }
     }
 
-    public interface ISCRDataDefinition
-    {
-        Fields FormulaFields { get; }
-    }
-
-    public class DataDefinition : ISCRDataDefinition
+    public class DataDefinition
     {
         internal readonly List<FormulaField> Formulas = new List<FormulaField>();
 
@@ -430,13 +391,8 @@ namespace CrystalDecisions.ReportAppServer.ReportDefModel
         }
     }
 
-    public interface ISCRObjectFormatConditionFormulas
-    {
-        ConditionFormula this[CrObjectFormatConditionFormulaTypeEnum Kind] { get; }
-    }
-
     [Serializable]
-    public class ObjectFormatConditionFormulas : ConditionFormulas<CrObjectFormatConditionFormulaTypeEnum>, ISCRObjectFormatConditionFormulas
+    public class ObjectFormatConditionFormulas : ConditionFormulas<CrObjectFormatConditionFormulaTypeEnum>
     {
     }
 
@@ -449,13 +405,8 @@ namespace CrystalDecisions.ReportAppServer.ReportDefModel
         }
     }
 
-    public interface ISCRObjectFormat
-    {
-        ObjectFormatConditionFormulas ConditionFormulas { get; }
-    }
-
     [Serializable]
-    public class ObjectFormat : ISCRObjectFormat
+    public class ObjectFormat
     {
         public CrAlignmentEnum HorizontalAlignment { get; set; }
         public ObjectFormatConditionFormulas ConditionFormulas { get; } = new ObjectFormatConditionFormulas();
@@ -467,13 +418,8 @@ namespace CrystalDecisions.ReportAppServer.ReportDefModel
         internal string CssClass;
     }
 
-    public interface ISCRReportObject
-    {
-        ObjectFormat Format { get; set; }
-    }
-
     [Serializable]
-    public class ReportObject : ISCRReportObject
+    public class ReportObject
     {
         public string Name { get; set; }
         public CrReportObjectKindEnum Kind { get; protected set; }
@@ -622,12 +568,7 @@ namespace CrystalDecisions.ReportAppServer.ReportDefModel
         public List<Section> Sections { get; }
     }
 
-    public interface ISCRReportDefinition
-    {
-        Area ReportHeaderArea { get; }
-    }
-
-    public class ReportDefinition : ISCRReportDefinition
+    public class ReportDefinition
     {
         internal readonly List<Section> Sections = new List<Section>();
 

@@ -134,13 +134,13 @@ namespace ZalvoTor
                 // Get the text object font
                 Font textObjFont = textObjExisting.Font;
 
-                CrystalDecisions.ReportAppServer.ReportDefModel.TextObject rptTextObject2 = (CrystalDecisions.ReportAppServer.ReportDefModel.TextObject)_rasReportObject;
+                CrystalDecisions.ReportAppServer.ReportDefModel.TextObject rptTextObjectExisting = (CrystalDecisions.ReportAppServer.ReportDefModel.TextObject)_rasReportObject;
                 // Clone the text object.
-                CrystalDecisions.ReportAppServer.ReportDefModel.TextObject rptTextObject1 =
-                (CrystalDecisions.ReportAppServer.ReportDefModel.TextObject)rptTextObject2.Clone(true);
+                CrystalDecisions.ReportAppServer.ReportDefModel.TextObject rptTextObjectNew =
+                (CrystalDecisions.ReportAppServer.ReportDefModel.TextObject)rptTextObjectExisting.Clone(true);
 
                 // Remove any paragraphs from the source text object.
-                rptTextObject1.Paragraphs.RemoveAll();
+                rptTextObjectNew.Paragraphs.RemoveAll();
                 // Declare object format things.
                 CrystalDecisions.ReportAppServer.ReportDefModel.ParagraphTextElement rptTextObjPara = null;
                 CrystalDecisions.ReportAppServer.ReportDefModel.ParagraphFieldElement rptTextObjFieldObj = null;
@@ -148,15 +148,14 @@ namespace ZalvoTor
                 CrystalDecisions.CrystalReports.Engine.ObjectFormat oldProperties = textObjExisting.ObjectFormat;
 
                 // Remove all the old paragraph elements and then add the correct ones
-                for (int i = 0; i < rptTextObject2.Paragraphs.Count; i++)
+                for (int i = 0; i < rptTextObjectExisting.Paragraphs.Count; i++)
                 {
-                    for (int j = 0; j < rptTextObject2.Paragraphs[i].ParagraphElements.Count; j++)
+                    for (int j = 0; j < rptTextObjectExisting.Paragraphs[i].ParagraphElements.Count; j++)
                     {
                         // is it a text element
-                        if (rptTextObject2.Paragraphs[i].ParagraphElements[j].Kind == CrystalDecisions.ReportAppServer.ReportDefModel.CrParagraphElementKindEnum.crParagraphElementKindText)
+                        if (rptTextObjectExisting.Paragraphs[i].ParagraphElements[j].Kind == CrystalDecisions.ReportAppServer.ReportDefModel.CrParagraphElementKindEnum.crParagraphElementKindText)
                         {
-                            rptTextObjPara = null;
-                            rptTextObjPara = (CrystalDecisions.ReportAppServer.ReportDefModel.ParagraphTextElement)rptTextObject2.Paragraphs[i].ParagraphElements[j];
+                            rptTextObjPara = (CrystalDecisions.ReportAppServer.ReportDefModel.ParagraphTextElement)rptTextObjectExisting.Paragraphs[i].ParagraphElements[j];
                             if (rptTextObjPara.Text != null)
                             {
                                 if (rptTextObjPara.Text.EndsWith(" "))
@@ -179,13 +178,12 @@ namespace ZalvoTor
                         }
 
                         // is it a field element
-                        if (rptTextObject2.Paragraphs[i].ParagraphElements[j].Kind == CrystalDecisions.ReportAppServer.ReportDefModel.CrParagraphElementKindEnum.crParagraphElementKindField)
+                        if (rptTextObjectExisting.Paragraphs[i].ParagraphElements[j].Kind == CrystalDecisions.ReportAppServer.ReportDefModel.CrParagraphElementKindEnum.crParagraphElementKindField)
                         {
-                            rptTextObjFieldObj = null;
-                            rptTextObjFieldObj = (CrystalDecisions.ReportAppServer.ReportDefModel.ParagraphFieldElement)rptTextObject2.Paragraphs[i].ParagraphElements[j];
+                            rptTextObjFieldObj = (CrystalDecisions.ReportAppServer.ReportDefModel.ParagraphFieldElement)rptTextObjectExisting.Paragraphs[i].ParagraphElements[j];
                             if (rptTextObjFieldObj.DataSource != null)
                             {
-                                if (rptTextObjFieldObj.DataSource.ToString().Contains("SystemInformation"))
+                                if (rptTextObjFieldObj.DataSource.Contains("SystemInformation"))
                                 {
                                     string _dataSourceName = (rptTextObjFieldObj.DataSource).Substring(1, (rptTextObjFieldObj.DataSource).Length - 2);
                                     lstDataSources = _dataSourceName.Split('.');
@@ -194,7 +192,7 @@ namespace ZalvoTor
                                 }
                                 else
                                 {
-                                    DataSource = rptTextObjFieldObj.DataSource.ToString();
+                                    DataSource = rptTextObjFieldObj.DataSource;
                                 }
                             }
                         }
@@ -230,11 +228,11 @@ namespace ZalvoTor
                     }
 
                     //add the new paragraph
-                    rptTextObject1.TextObjectFormat = rptTextObject2.TextObjectFormat;
+                    rptTextObjectNew.TextObjectFormat = rptTextObjectExisting.TextObjectFormat;
                     // apply the new paragraph to our new data object
                     if (_Applyparagraph)
                     {
-                        rptTextObject1.Paragraphs.Add(para);
+                        rptTextObjectNew.Paragraphs.Add(para);
                     }
                     _Applyparagraph = false;
                     para = null;
@@ -243,14 +241,14 @@ namespace ZalvoTor
                 // **Need to setup the alignment of the text object as you will get
                 // mangled text if the alignment is incorrect, once its been added to the client document
                 // Setup formatting so the size restors correctly.
-                rptTextObject1.Format.HorizontalAlignment = rptTextObject2.Format.HorizontalAlignment;
-                CrystalDecisions.ReportAppServer.ReportDefModel.ObjectFormat formatrptTextObject2 = rptTextObject2.Format;
+                rptTextObjectNew.Format.HorizontalAlignment = rptTextObjectExisting.Format.HorizontalAlignment;
+                CrystalDecisions.ReportAppServer.ReportDefModel.ObjectFormat existingFormat = rptTextObjectExisting.Format;
 
                 //Modify the report
-                _clientReportDoc.ReportDefController.ReportObjectController.Modify(rptTextObject2, rptTextObject1);
+                _clientReportDoc.ReportDefController.ReportObjectController.Modify(rptTextObjectExisting, rptTextObjectNew);
                 _reportText = string.Empty;
                 DataSource = string.Empty;
-                switch (formatrptTextObject2.HorizontalAlignment)
+                switch (existingFormat.HorizontalAlignment)
                 {
                     case CrystalDecisions.ReportAppServer.ReportDefModel.CrAlignmentEnum.crAlignmentDecimal:
                         textObjExisting.ObjectFormat.HorizontalAlignment = CrystalDecisions.Shared.Alignment.Decimal;

@@ -300,7 +300,7 @@ namespace ZalvoTor
                 {
                     if ((query.Contains("{") == false) || (query.Contains("}") == false))
                         break;
-                    if (query.Contains("{" + XmlRootNode + "/SystemInformation." + info.Key + "}".ToLower()))
+                    if (query.Contains("{" + XmlRootNode + "/SystemInformation." + info.Key + "}"))
                         query = query.Replace("{" + XmlRootNode + "/SystemInformation." + info.Key + "}", "\"" + info.Value + "\"");
                 }
                 return query;

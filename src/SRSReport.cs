@@ -446,19 +446,19 @@ namespace ZalvoTor {
       }
     }
 
-    private static void CheckExceptions(string xmlDoc) {
-      var someDoc = new XmlDocument();
+    private static void CheckExceptions(string XmlReturn) {
+      var replyDoc = new XmlDocument();
       try {
-        someDoc.LoadXml(xmlDoc);
-        if (someDoc.SelectSingleNode("//ErrorDescription") != null) {
-          throw new Exception(someDoc.SelectSingleNode("//ErrorDescription").InnerText.ToString());
+        replyDoc.LoadXml(XmlReturn);
+        if (replyDoc.SelectSingleNode("//ErrorDescription") != null) {
+          throw new Exception(replyDoc.SelectSingleNode("//ErrorDescription").InnerText);
         }
       }
       catch{
         throw;
       }
       finally {
-        someDoc = null;
+        replyDoc = null;
       }
     }
 

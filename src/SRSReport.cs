@@ -172,43 +172,10 @@ namespace ZalvoTor {
 
     public static void SetDataSource(ref ReportDocument _ReportDocument, string SchemaFile, string XmlFile, string[] SubReportNames, bool DocumentPrinting = false) {
       DatabaseController dbController;
-      CrystalDecisions.ReportAppServer.DataDefModel.ConnectionInfo tableConnectionInfo;
-      CrystalDecisions.ReportAppServer.DataDefModel.PropertyBag dataConnectionInfoAttributes;
-      CrystalDecisions.ReportAppServer.DataDefModel.PropertyBag dataConnectionInfoPropertyBag;
-      ISCRTable clonedTable;
 
       try {
         dbController = _ReportDocument.ReportClientDocument.DatabaseController;
-        OutputLogMessage("Retrieved report database controller");
-        OutputLogMessage("Database table count: " + dbController.Database.Tables.Count);
-        foreach (ISCRTable table in dbController.Database.Tables) {
-          OutputLogMessage(string.Format("Checking table '{0}'", table.Name));
-          clonedTable = table.Clone(true);
-          tableConnectionInfo = clonedTable.ConnectionInfo;
-          dataConnectionInfoAttributes = tableConnectionInfo.Attributes;
-
-          if (DocumentPrinting) {
-            CheckDocumentTableNames(ref clonedTable, table);
-          }
-
-          if (tableConnectionInfo.Kind == CrConnectionInfoKindEnum.crConnectionInfoKindCRQE) {
-            OutputLogMessage(string.Format("   Setting datasource for table '{0}'", table.Name));
-
-            dataConnectionInfoPropertyBag = new PropertyBagClass();
-            dataConnectionInfoPropertyBag.Add("Local Schema File", SchemaFile);
-            dataConnectionInfoPropertyBag.Add("Local XML File", XmlFile);
-            dataConnectionInfoAttributes["QE_LogonProperties"] = dataConnectionInfoPropertyBag;
-            dataConnectionInfoAttributes["QE_ServerDescription"] = XmlFile + " " + SchemaFile;
-
-            try {
-              dbController.SetTableLocation(table, clonedTable);
-              OutputLogMessage("Set table location");
-            }
-            catch (Exception ex) {
-              OutputLogMessage("Exception: " + ex.Message);
-            }
-          }
-        }
+        SetTablesDataSource(dbController, SchemaFile, XmlFile, DocumentPrinting);
         if (DocumentPrinting) {
           for (var i = 0; i < _ReportDocument.Subreports.Count; i++) {
             SetSubReportDataSource(_ReportDocument, SchemaFile, XmlFile, DocumentPrinting, _ReportDocument.Subreports[i].Name);
@@ -224,10 +191,6 @@ namespace ZalvoTor {
         throw;
       }
       finally {
-        clonedTable = null;
-        dataConnectionInfoPropertyBag = null;
-        dataConnectionInfoAttributes = null;
-        tableConnectionInfo = null;
         dbController = null;
       }
     }
@@ -729,32 +692,43 @@ namespace ZalvoTor {
     }
 
     private static void SetSubReportDataSource(ReportDocument _ReportDocument, string SchemaFile, string XmlFile, bool DocumentPrinting, string SubReportName) {
-      DatabaseController dbController;
+      try {
+        //the subreport's tables get what the main report's tables get: the engine gives a subreport no client document, so the main report's subreport controller reaches them
+        OutputLogMessage(string.Format("Setting datasource for subreport '{0}'", SubReportName));
+        SetTablesDataSource(_ReportDocument.ReportClientDocument.SubreportController.GetSubreport(SubReportName).DatabaseController, SchemaFile, XmlFile, DocumentPrinting);
+      }
+      catch{
+        throw;
+      }
+    }
+
+    private static void SetTablesDataSource(DatabaseController dbController, string SchemaFile, string XmlFile, bool DocumentPrinting) {
+      CrystalDecisions.ReportAppServer.DataDefModel.ConnectionInfo tableConnectionInfo;
+      CrystalDecisions.ReportAppServer.DataDefModel.PropertyBag dataConnectionInfoAttributes;
       CrystalDecisions.ReportAppServer.DataDefModel.PropertyBag dataConnectionInfoPropertyBag;
       ISCRTable clonedTable;
 
       try {
-        //the subreport's tables get what the main report's tables get: the engine gives a subreport no client document, so the main report's subreport controller reaches them
-        OutputLogMessage(string.Format("Setting datasource for subreport '{0}'", SubReportName));
-        dbController = _ReportDocument.ReportClientDocument.SubreportController.GetSubreport(SubReportName).DatabaseController;
         OutputLogMessage("Retrieved report database controller");
         OutputLogMessage("Database table count: " + dbController.Database.Tables.Count);
         foreach (ISCRTable table in dbController.Database.Tables) {
           OutputLogMessage(string.Format("Checking table '{0}'", table.Name));
           clonedTable = table.Clone(true);
+          tableConnectionInfo = clonedTable.ConnectionInfo;
+          dataConnectionInfoAttributes = tableConnectionInfo.Attributes;
 
           if (DocumentPrinting) {
             CheckDocumentTableNames(ref clonedTable, table);
           }
 
-          if (clonedTable.ConnectionInfo.Kind == CrConnectionInfoKindEnum.crConnectionInfoKindCRQE) {
+          if (tableConnectionInfo.Kind == CrConnectionInfoKindEnum.crConnectionInfoKindCRQE) {
             OutputLogMessage(string.Format("   Setting datasource for table '{0}'", table.Name));
 
             dataConnectionInfoPropertyBag = new PropertyBagClass();
             dataConnectionInfoPropertyBag.Add("Local Schema File", SchemaFile);
             dataConnectionInfoPropertyBag.Add("Local XML File", XmlFile);
-            clonedTable.ConnectionInfo.Attributes["QE_LogonProperties"] = dataConnectionInfoPropertyBag;
-            clonedTable.ConnectionInfo.Attributes["QE_ServerDescription"] = XmlFile + " " + SchemaFile;
+            dataConnectionInfoAttributes["QE_LogonProperties"] = dataConnectionInfoPropertyBag;
+            dataConnectionInfoAttributes["QE_ServerDescription"] = XmlFile + " " + SchemaFile;
 
             try {
               dbController.SetTableLocation(table, clonedTable);
@@ -772,7 +746,8 @@ namespace ZalvoTor {
       finally {
         clonedTable = null;
         dataConnectionInfoPropertyBag = null;
-        dbController = null;
+        dataConnectionInfoAttributes = null;
+        tableConnectionInfo = null;
       }
     }
 
